@@ -1,0 +1,88 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using System.Windows.Controls;
+using System.Windows;
+using Tordador.Dg.Bo2;
+using Tordador.Dg.Bo2.Enum;
+
+using Tordador.Dg.Bll;
+
+
+namespace Tordador.Dg.Ui.WpfTreeView
+{
+    class TviScalarFunction : TviBase
+    {
+
+        #region Constructor
+        //*******************************************************************************************************************************
+        // Constructor
+
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="TviScalarFunction"/> class.
+        /// </summary>
+        /// <param name="header">The header.</param>
+        /// <param name="databaseObjectBase">The database object base.</param>
+        /// <param name="iconName">Name of the icon.</param>
+        public TviScalarFunction(String header, DatabaseObjectBase databaseObjectBase, String iconName)
+            : base(header, databaseObjectBase, iconName)
+        {
+            this.AddDummyItem();
+        }
+        #endregion
+
+
+
+        #region Event Handling
+        //*******************************************************************************************************************************
+        // Event Handling
+
+
+        /// <summary>
+        /// Called when [preview mouse double click].
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The <see cref="System.Windows.Input.MouseButtonEventArgs"/> instance containing the event data.</param>
+        public override void OnPreviewMouseDoubleClick(Object sender, MouseButtonEventArgs e)
+        {
+        }
+
+
+        /// <summary>
+        /// Overrides OnSelected event.
+        /// Loads this object when selected.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
+        public override void OnSelected(Object sender, RoutedEventArgs e)
+        {
+            if (((TviBase)sender).IsSelected)
+            {
+                LoadThis();
+            }
+            RaiseSelectedEnded(sender, e);
+        }
+
+
+        /// <summary>
+        /// Loads the items.
+        /// </summary>
+        public override void LoadItems()
+        {
+            this.Items.Add(this.GetItemFolder(TviBase.PARAMETERS,
+                ((RoutineBase)this.SourceObject).Parameters,
+                DatabaseObjectDescTypeEnum.Parameter));
+        }
+
+
+        private TviFolder GetItemFolder(String folderName, ObservableCollection<IDatabaseObject> objects, DatabaseObjectDescTypeEnum childrenType)
+        {
+            TviFolder folder = new TviFolder(folderName, this.SourceObject, objects, childrenType, "folder.png");
+            folder.OnSelectedEnded += new RoutedEventHandler(RaiseSelectedEnded);
+
+            return folder;
+        }
+        #endregion
+    }
+}

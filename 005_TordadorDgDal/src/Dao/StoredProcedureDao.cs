@@ -1,0 +1,23 @@
+/*
+ * Selects stored procedures through RoutineBaseDao.GetRoutines, with GetRoutines passing false and
+ * GetSystemRoutines passing true; no query runs here.
+ */
+using System.Collections.ObjectModel;
+using Tordador.Dg.Bo2;
+using Tordador.Dg.Bo2.Enum;
+
+namespace Tordador.Dg.Dal.Dao
+{
+    public class StoredProcedureDao
+    {
+        public static ObservableCollection<IDatabaseObject> GetRoutines()
+        {
+            return RoutineBaseDao.GetRoutines(RoutineTypeEnum.StoredProcedure, false);
+        }
+
+        public static ObservableCollection<IDatabaseObject> GetSystemRoutines()
+        {
+            return RoutineBaseDao.GetRoutines(RoutineTypeEnum.StoredProcedure, true);
+        }
+    }
+}
