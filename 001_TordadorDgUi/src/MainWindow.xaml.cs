@@ -20,6 +20,7 @@ using System.Text;
 using System.ComponentModel;
 using System.Windows.Shapes;
 using SettingsManager = Tordador.Dg.Cfg.SettingsManager;
+using Key = System.Windows.Input.Key;
 
 namespace Tordador.Dg.Ui
 {

@@ -66,7 +66,7 @@ namespace Tordador.Dg.Bll
                     // None of these calls receives this database or its name, so which database
                     // they read is decided inside the Dao classes.
                     database.Schemas = SchemaDao.GetSchemas();
-                    database.Roles = PrincipaBaseDao.GetPrincipals(Bo2.Enum.PrincipalTypeEnum.DatabaseRole, false);
+                    database.Roles = PrincipaBaseDao.GetPrincipals(Bo2.Enum.PrincipalTypeEnum.R, false);
                     
                     database.Tables = TableDao.GetTablesData();
                     database.SystemTables = TableDao.GetSystemTablesData();
@@ -117,12 +117,12 @@ namespace Tordador.Dg.Bll
                     view.Triggers = TriggerDao.GetTriggers(view.SchemaName, view.Name);
                     break;
                 // Procedures load both their result columns and their parameters.
-                case DatabaseObjectDescTypeEnum.Procedure:
+                case DatabaseObjectDescTypeEnum.StoredProcedure:
                     RoutineBase rotine = (RoutineBase)dbObject;
                     rotine.Columns = RoutineColumnDao.GetRoutineColumns(rotine.SchemaName, rotine.Name);
                     rotine.Parameters = RoutineParameterDao.GetRoutineParameters(rotine.SchemaName, rotine.Name);
                     break;
-                case DatabaseObjectDescTypeEnum.SystemProcedure:
+                case DatabaseObjectDescTypeEnum.SystemStoredProcedure:
                     RoutineBase rotine1 = (RoutineBase)dbObject;
                     rotine1.Columns = RoutineColumnDao.GetRoutineColumns(rotine1.SchemaName, rotine1.Name);
                     rotine1.Parameters = RoutineParameterDao.GetRoutineParameters(rotine1.SchemaName, rotine1.Name);
@@ -131,7 +131,7 @@ namespace Tordador.Dg.Bll
                     break;
                 // Table-valued and scalar functions load nothing here, unlike system functions
                 // below.
-                case DatabaseObjectDescTypeEnum.Function:               
+                case DatabaseObjectDescTypeEnum.TableValuedFunction:               
                 case DatabaseObjectDescTypeEnum.ScalarFunction:
                 case DatabaseObjectDescTypeEnum.SystemScalarFunction:
                 case DatabaseObjectDescTypeEnum.PermissionClass: 
@@ -143,7 +143,7 @@ namespace Tordador.Dg.Bll
                 case DatabaseObjectDescTypeEnum.UserType:
                 case DatabaseObjectDescTypeEnum.XmlSchema:
                     break;
-                case DatabaseObjectDescTypeEnum.SystemFunction:
+                case DatabaseObjectDescTypeEnum.SystemTableValuedFunction:
                     // System functions load only their parameters, not result columns.
                     RoutineBase rotine2 = (RoutineBase)dbObject;
                     rotine2.Parameters = RoutineParameterDao.GetRoutineParameters(rotine2.SchemaName, rotine2.Name);

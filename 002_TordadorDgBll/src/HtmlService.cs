@@ -16,6 +16,7 @@ namespace Tordador.Dg.Bll
     using Tordador.Dg.Html.Bo;
     using Tordador.Dg.Html.Enum;
     using Tordador.Dg.Bo2;
+    using Table = Tordador.Dg.Html.Bo.Table;
 
     public static class HtmlService
     {
@@ -64,7 +65,7 @@ namespace Tordador.Dg.Bll
 
             AddTitle(htmlDoc, databaseObject);
             AddExtendedProperties(htmlDoc, databaseObject);
-            htmlDoc.Body.AddH5("Columns", AlignEnum.Left);
+            htmlDoc.Body.AddH5("Columns", AlignEnum.left);
             htmlDoc.Body.AddTable(GetTableByColumns(databaseObject.Columns));
             AddObjectsOverview(htmlDoc, "Indexes", databaseObject.Indexes);
             AddObjectsOverview(htmlDoc, "Keys", databaseObject.Keys);
@@ -85,13 +86,13 @@ namespace Tordador.Dg.Bll
             AddTitle(htmlDoc, databaseObject);
             AddExtendedProperties(htmlDoc, databaseObject);
 
-            htmlDoc.Body.AddH5("Columns", AlignEnum.Left);
+            htmlDoc.Body.AddH5("Columns", AlignEnum.left);
             htmlDoc.Body.AddTable(GetTableByColumns(((TableBase)databaseObject).Columns));
             AddObjectsOverview(htmlDoc, "Indexes", ((TableBase)databaseObject).Indexes);
             AddObjectsOverview(htmlDoc, "Triggers", ((TableBase)databaseObject).Triggers);
 
-            htmlDoc.Body.AddH5("Definition", AlignEnum.Left);
-            htmlDoc.Body.AddParagraph(definition, AlignEnum.Left);
+            htmlDoc.Body.AddH5("Definition", AlignEnum.left);
+            htmlDoc.Body.AddParagraph(definition, AlignEnum.left);
 
             return htmlDoc.ToString();
         }
@@ -117,8 +118,8 @@ namespace Tordador.Dg.Bll
             AddTitle(htmlDoc, databaseObject);
             AddExtendedProperties(htmlDoc, databaseObject);
 
-            htmlDoc.Body.AddH5("Definition", AlignEnum.Left);
-            htmlDoc.Body.AddParagraph(definition, AlignEnum.Left);
+            htmlDoc.Body.AddH5("Definition", AlignEnum.left);
+            htmlDoc.Body.AddParagraph(definition, AlignEnum.left);
 
             return htmlDoc.ToString();
         }
@@ -131,7 +132,7 @@ namespace Tordador.Dg.Bll
         {
             IDoc htmlDoc = GetHtmlDocument();
 
-            htmlDoc.Body.AddH4(text, AlignEnum.Left);
+            htmlDoc.Body.AddH4(text, AlignEnum.left);
 
             return htmlDoc.ToString();
         }
@@ -181,10 +182,10 @@ namespace Tordador.Dg.Bll
                 case Bo2.Enum.DatabaseObjectDescTypeEnum.SystemStoredProcedure:
                     type = "System Stored Procedure";
                     break;
-                case Bo2.Enum.DatabaseObjectDescTypeEnum.TableFunction:
+                case Bo2.Enum.DatabaseObjectDescTypeEnum.TableValuedFunction:
                     type = "Table-valued Function";
                     break;
-                case Bo2.Enum.DatabaseObjectDescTypeEnum.SystemTableFunction:
+                case Bo2.Enum.DatabaseObjectDescTypeEnum.SystemTableValuedFunction:
                     type = "System Table-valued Function";
                     break;
                 case Bo2.Enum.DatabaseObjectDescTypeEnum.ScalarFunction:
@@ -204,7 +205,7 @@ namespace Tordador.Dg.Bll
 
             // The name is placed inside an italic tag in the heading markup, so the heading string
             // is treated as HTML.
-            doc.Body.AddH4(string.Format("Overview for the {0} <i>{1}</i>", type, GetName(databaseObject)), AlignEnum.Left);
+            doc.Body.AddH4(string.Format("Overview for the {0} <i>{1}</i>", type, GetName(databaseObject)), AlignEnum.left);
         }
 
         private static void AddSingleOverview(IDoc doc, IDatabaseObject databaseObject)
@@ -230,7 +231,7 @@ namespace Tordador.Dg.Bll
 
             if (!string.IsNullOrEmpty(title))
             {
-                doc.Body.AddH5(title, AlignEnum.Left);
+                doc.Body.AddH5(title, AlignEnum.left);
             }
 
             doc.Body.AddTable(GetTableByDbOjects(objects));
@@ -349,7 +350,7 @@ namespace Tordador.Dg.Bll
                 return;
             }
 
-            doc.Body.AddH5("Extended Properties", AlignEnum.Left);
+            doc.Body.AddH5("Extended Properties", AlignEnum.left);
             doc.Body.AddTable(GetTableByExtendedProperties(databaseObject.ExtendedProperties));
         }
 

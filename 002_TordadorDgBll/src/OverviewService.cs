@@ -96,7 +96,7 @@ namespace Tordador.Dg.Bll
                     }
                     break;
 
-                case DatabaseObjectDescTypeEnum.TableFunction:
+                case DatabaseObjectDescTypeEnum.TableValuedFunction:
                     if (!dbObject.IsOverviewCreated)
                     {
                         dbObject.OverviewAsHtml = HtmlService.GetSingleOverviewWithDefinition(dbObject, new ColorCode.CodeColorizer().Colorize(dbObject.Definition, ColorCode.Languages.Sql));

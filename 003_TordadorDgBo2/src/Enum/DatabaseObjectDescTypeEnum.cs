@@ -27,6 +27,15 @@ namespace Tordador.Dg.Bo2.Enum {
         ScalarFunction,
         SystemScalarFunction,
         AggregateFunction,
+        ForeignKey,
+        SpatialIndex,
+        Alias,
+        PermissionClass,
+        Rule,
+        Statistic,
+        Constraint,
+        UserType,
+        XmlSchema,
         Dummy
     }
 }

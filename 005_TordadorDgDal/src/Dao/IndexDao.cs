@@ -73,13 +73,13 @@ namespace Tordador.Dg.Dal.Dao
                             switch (int.Parse(dr["type"].ToString()))
                             {
                                 case 1:
-                                    index.IndexType = IndexTypeEnum.ClusteredIndex;
+                                    index.IndexType = IndexTypeEnum.Clustered;
                                     break;
                                 case 2:
-                                    index.IndexType = IndexTypeEnum.NonClusteredIndex;
+                                    index.IndexType = IndexTypeEnum.Nonclustered;
                                     break;
                                 default:
-                                    index.IndexType = IndexTypeEnum.HeapIndex;
+                                    index.IndexType = IndexTypeEnum.Heap;
                                     break;
                             }
                             // is_unique is a non-null bit, so the unboxing cast holds; a DBNull

@@ -71,17 +71,17 @@ namespace Tordador.Dg.Dal.Dao
                                           TableName = tableName
                                       };
                         // The type column is char(2), so foreign keys arrive as "F " with a
-                        // trailing space. "PK" and any other code fall through to PrimaryKey.
+                        // trailing space. "PK" and any other code fall through to PK.
                         switch (dr["type"].ToString())
                         {
                             case "F ":
-                                key.KeyType = KeyTypeEnum.ForeignKey;
+                                key.KeyType = KeyTypeEnum.F;
                                 break;
                             case "UQ":
-                                key.KeyType = KeyTypeEnum.UniqueKey;
+                                key.KeyType = KeyTypeEnum.UQ;
                                 break;
                             default:
-                                key.KeyType = KeyTypeEnum.PrimaryKey;
+                                key.KeyType = KeyTypeEnum.PK;
                                 break;
                         }
                         // InitializeBaseEp runs only after Id, Name, the table names and KeyType

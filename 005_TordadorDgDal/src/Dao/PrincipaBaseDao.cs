@@ -61,7 +61,7 @@ namespace Tordador.Dg.Dal.Dao
                         while (dr.Read())
                         {
                             string name = dr["name"].ToString();
-                            PrincipalBase item = principalType == PrincipalTypeEnum.DatabaseRole ?
+                            PrincipalBase item = principalType == PrincipalTypeEnum.R ?
                                 (PrincipalBase) new Role() : new Role();
                             // con.Database reports the open connection's current database,
                             // normally the InitialCatalog taken from ConnectionData.

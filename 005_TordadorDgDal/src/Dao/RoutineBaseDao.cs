@@ -95,7 +95,7 @@ namespace Tordador.Dg.Dal.Dao
                             result.Add(tf);
                             break;
 
-                        case RoutineTypeEnum.ScalarFunction:
+                        case RoutineTypeEnum.SclarFunction:
                             ScalarFunction sf = new ScalarFunction()
                             {
                                 DatabaseName = conn.Database,

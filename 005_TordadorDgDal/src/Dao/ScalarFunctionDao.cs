@@ -12,12 +12,12 @@ namespace Tordador.Dg.Dal.Dao
     {
         public static ObservableCollection<IDatabaseObject> GetRoutines()
         {
-            return RoutineBaseDao.GetRoutines(RoutineTypeEnum.ScalarFunction, false);
+            return RoutineBaseDao.GetRoutines(RoutineTypeEnum.SclarFunction, false);
         }
 
         public static ObservableCollection<IDatabaseObject> GetSystemRoutines()
         {
-            return RoutineBaseDao.GetRoutines(RoutineTypeEnum.ScalarFunction, true);
+            return RoutineBaseDao.GetRoutines(RoutineTypeEnum.SclarFunction, true);
         }
     }
 }
