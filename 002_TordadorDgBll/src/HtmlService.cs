@@ -298,17 +298,7 @@ namespace Tordador.Dg.Bll
             {
                 ExtendedPropertyManager.Load(databaseObject);
 
-                // A primary and foreign key column gives "PK,FK", a foreign key only gives "FK",
-                // and a primary key only gives "PK".
-                string key = databaseObject.IsPrimaryKeyColumn ? "PK" : "";
-                if (databaseObject.IsPrimaryKeyColumn && databaseObject.IsForeignKeyColumn)
-                {
-                    key += ",FK";
-                }
-                else if (databaseObject.IsForeignKeyColumn)
-                {
-                    key = "FK";
-                }
+                string key = GetKeyText(databaseObject);
 
                 // A column with no key flag gets a non-breaking space entity, so its cell is not
                 // empty.
@@ -337,6 +327,25 @@ namespace Tordador.Dg.Bll
             }
 
             return table;
+        }
+
+        /// <summary>
+        /// A primary and foreign key column gives "PK,FK", a foreign key only gives "FK", a
+        /// primary key only gives "PK", and any other column an empty string.
+        /// </summary>
+        public static string GetKeyText(Column databaseObject)
+        {
+            string key = databaseObject.IsPrimaryKeyColumn ? "PK" : "";
+            if (databaseObject.IsPrimaryKeyColumn && databaseObject.IsForeignKeyColumn)
+            {
+                key += ",FK";
+            }
+            else if (databaseObject.IsForeignKeyColumn)
+            {
+                key = "FK";
+            }
+
+            return key;
         }
 
         /// <summary>

@@ -59,19 +59,10 @@ namespace Tordador.Dg.MsWord
             {
                 ExtendedPropertyManager.Load(column);
 
-                // The same cells as HtmlService's column table: "PK", "FK", "PK,FK" or nothing, the
-                // name, the type with its nullability such as "int, not null", and the joined
-                // extended properties, where the HTML's "&nbsp" placeholder becomes empty text.
-                string key = column.IsPrimaryKeyColumn ? "PK" : "";
-                if (column.IsPrimaryKeyColumn && column.IsForeignKeyColumn)
-                {
-                    key += ",FK";
-                }
-                else if (column.IsForeignKeyColumn)
-                {
-                    key = "FK";
-                }
-
+                // The same cells as HtmlService's column table: the key text, the name, the type
+                // with its nullability such as "int, not null", and the joined extended
+                // properties, where the HTML's "&nbsp" placeholder becomes empty text.
+                string key = HtmlService.GetKeyText(column);
                 string dataType = string.Format("{0}, {1}", column.DataTypeWithLenght, column.IsNullable ? "null" : "not null");
                 string description = ExtendedPropertyManager.GetAllExtendedProperties(column);
                 if (description == "&nbsp")

@@ -17,7 +17,6 @@ namespace Microsoft.Office.Interop.Word
     public interface _Document
     {
         Range Content { get; }
-        Paragraphs Paragraphs { get; }
         Tables Tables { get; }
         Bookmarks Bookmarks { get; }
         TablesOfContents TablesOfContents { get; }
@@ -49,8 +48,6 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Range Content => new Range(this, null, null, true);
-
-        public Paragraphs Paragraphs => Content.Paragraphs;
 
         public Tables Tables { get; private set; }
         public Bookmarks Bookmarks { get; private set; }
