@@ -116,8 +116,10 @@ namespace Tordador.Dg.Bll
                     view.Indexes = IndexDao.GetIndexes(view.SchemaName, view.Name, dbObject.Type);
                     view.Triggers = TriggerDao.GetTriggers(view.SchemaName, view.Name);
                     break;
-                // Procedures load both their result columns and their parameters.
+                // Procedures and table-valued functions load both their result columns and their
+                // parameters.
                 case DatabaseObjectDescTypeEnum.StoredProcedure:
+                case DatabaseObjectDescTypeEnum.TableValuedFunction:
                     RoutineBase rotine = (RoutineBase)dbObject;
                     rotine.Columns = RoutineColumnDao.GetRoutineColumns(rotine.SchemaName, rotine.Name);
                     rotine.Parameters = RoutineParameterDao.GetRoutineParameters(rotine.SchemaName, rotine.Name);
@@ -129,11 +131,6 @@ namespace Tordador.Dg.Bll
                     break;
                 case DatabaseObjectDescTypeEnum.Alias:
                     break;
-                // Table-valued and scalar functions load nothing here, unlike system functions
-                // below.
-                case DatabaseObjectDescTypeEnum.TableValuedFunction:               
-                case DatabaseObjectDescTypeEnum.ScalarFunction:
-                case DatabaseObjectDescTypeEnum.SystemScalarFunction:
                 case DatabaseObjectDescTypeEnum.PermissionClass: 
                 case DatabaseObjectDescTypeEnum.Rule:                
                 case DatabaseObjectDescTypeEnum.Statistic:              
@@ -144,7 +141,10 @@ namespace Tordador.Dg.Bll
                 case DatabaseObjectDescTypeEnum.XmlSchema:
                     break;
                 case DatabaseObjectDescTypeEnum.SystemTableValuedFunction:
-                    // System functions load only their parameters, not result columns.
+                case DatabaseObjectDescTypeEnum.ScalarFunction:
+                case DatabaseObjectDescTypeEnum.SystemScalarFunction:
+                    // System table-valued functions and scalar functions load only their
+                    // parameters, not result columns.
                     RoutineBase rotine2 = (RoutineBase)dbObject;
                     rotine2.Parameters = RoutineParameterDao.GetRoutineParameters(rotine2.SchemaName, rotine2.Name);
                     break;

@@ -95,6 +95,20 @@ namespace Tordador.Dg.Tests
         }
 
         [Fact]
+        public void FunctionsLoadTheirResultColumnsAndParameters()
+        {
+            Database db = LoadDatabase();
+            var tableFunction = Find<TableFunction>(db.Functions, "fnByDept");
+            var scalarFunction = Find<ScalarFunction>(db.ScalarFunctions, "fnCount");
+            DatabaseObjectLoader.Load(tableFunction);
+            DatabaseObjectLoader.Load(scalarFunction);
+
+            Assert.Equal("Id", tableFunction.Columns.Single().Name);
+            Assert.Equal("@DeptId", tableFunction.Parameters.Single().Name);
+            Assert.Equal("@DeptId", scalarFunction.Parameters.Single().Name);
+        }
+
+        [Fact]
         public void LoadReadsAnObjectOnceUntilItsFlagIsCleared()
         {
             Table dept = LoadTable("Dept");

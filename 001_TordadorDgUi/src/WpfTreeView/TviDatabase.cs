@@ -120,6 +120,7 @@ namespace Tordador.Dg.Ui.WpfTreeView
             MenuItem menuItem = new MenuItem();
             menuItem.Header = "Generate DDL...";
             menuItem.DataContext = this;
+            menuItem.Click += new RoutedEventHandler(OnGenerateDdlClick);
             
 
             contextMenu.Items.Add(menuItem);
@@ -161,6 +162,19 @@ namespace Tordador.Dg.Ui.WpfTreeView
             SetDatabaseContext(sender);
 
             this.RaiseSelectedEnded(sender, e);
+        }
+
+
+        /// <summary>
+        /// Makes this database the current one and runs the main window's Generate DDL-Script menu item.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
+        private void OnGenerateDdlClick(Object sender, RoutedEventArgs e)
+        {
+            SetDatabaseContext(this);
+
+            ((MainWindow)Window.GetWindow(this)).mnuDdl.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
         }
 
 
