@@ -308,9 +308,7 @@ namespace Tordador.Dg.Bll
                 }
 
                 string name = GetName(databaseObject);
-                // The declared type is joined with its nullability, for example "nvarchar(50), not
-                // null".
-                string dataType = string.Format("{0}, {1}", databaseObject.DataTypeWithLenght, databaseObject.IsNullable ? "null" : "not null");
+                string dataType = GetDataTypeText(databaseObject);
                 string extProperties = string.Empty;
 
                 extProperties = ExtendedPropertyManager.GetAllExtendedProperties(databaseObject);
@@ -346,6 +344,14 @@ namespace Tordador.Dg.Bll
             }
 
             return key;
+        }
+
+        /// <summary>
+        /// The declared type is joined with its nullability, for example "nvarchar(50), not null".
+        /// </summary>
+        public static string GetDataTypeText(Column databaseObject)
+        {
+            return string.Format("{0}, {1}", databaseObject.DataTypeWithLenght, databaseObject.IsNullable ? "null" : "not null");
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Tordador.Dg.MsWord
                 // with its nullability such as "int, not null", and the joined extended
                 // properties, where the HTML's "&nbsp" placeholder becomes empty text.
                 string key = HtmlService.GetKeyText(column);
-                string dataType = string.Format("{0}, {1}", column.DataTypeWithLenght, column.IsNullable ? "null" : "not null");
+                string dataType = HtmlService.GetDataTypeText(column);
                 string description = ExtendedPropertyManager.GetAllExtendedProperties(column);
                 if (description == "&nbsp")
                 {
