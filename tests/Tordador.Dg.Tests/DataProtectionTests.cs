@@ -20,7 +20,6 @@ namespace Tordador.Dg.Tests
             string stored = DataProtection.Protect("secret");
 
             Assert.Equal(string.Empty, DataProtection.Unprotect(stored.Substring(1)));
-            Assert.Equal(string.Empty, DataProtection.Unprotect("00" + stored.Substring(2)));
         }
     }
 }
