@@ -419,11 +419,14 @@ namespace Tordador.Dg.Ui
           Process.Start(System.IO.Path.Combine(settings.Path, settings.FileName)); // global file-assoziation
         }
       }
-      catch (IOException ex)
+      catch (Exception ex)
       {
         MessageBox.Show(ex.Message, title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
       }
-      Mouse.OverrideCursor = old;
+      finally
+      {
+        Mouse.OverrideCursor = old;
+      }
     }
 
     private void mnuAbout_Click(object sender, RoutedEventArgs e)
@@ -484,12 +487,14 @@ namespace Tordador.Dg.Ui
 
         SettingsManager.SaveDocSettings(settings);
       }
-      catch (IOException ex)
+      catch (Exception ex)
       {
         MessageBox.Show(ex.Message, title, MessageBoxButton.OK, MessageBoxImage.Asterisk);
       }
-
-      Mouse.OverrideCursor = old;
+      finally
+      {
+        Mouse.OverrideCursor = old;
+      }
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 /*
- * Table key whose extended property is addressed at schema, then table, then KEY level.
+ * Table key whose extended property is addressed at schema, then table, then CONSTRAINT level.
  * TableSchema, TableName and Name are copied into BaseEp when InitializeBaseEp runs, so set them
  * first. KeyType holds the kind of key from KeyTypeEnum.
  */
@@ -21,7 +21,7 @@ namespace Tordador.Dg.Bo2 {
                 level0_object_name = this.TableSchema,
                 level1_object_type = "TABLE",
                 level1_object_name = this.TableName,
-                level2_object_type = "KEY",
+                level2_object_type = "CONSTRAINT",
                 level2_object_name = this.Name
             };
         }

@@ -178,8 +178,8 @@ namespace Tordador.Dg.Cfg
 
         /// <summary>
         /// Opens the file for ReadWrite with FileShare.None and closes it at once. Any IOException,
-        /// such as another process holding the file, counts as locked and is shown to the user.
-        /// Only IOException is caught here.
+        /// such as another process holding the file, or a denied access, such as a read-only
+        /// file, counts as locked and is shown to the user.
         /// </summary>
         protected virtual bool IsFileLocked(FileInfo file)
         {
@@ -190,7 +190,7 @@ namespace Tordador.Dg.Cfg
             {
                 stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
             }
-            catch (IOException err)
+            catch (Exception err) when (err is IOException || err is UnauthorizedAccessException)
             {
                 MessageBox.Show(err.Message, Title, MessageBoxButton.OK, MessageBoxImage.Warning);
                 //the file is unavailable because it is:

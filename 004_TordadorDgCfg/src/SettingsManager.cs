@@ -54,8 +54,8 @@ namespace Tordador.Dg.Cfg
             Properties.Settings.Default.WindowWidth = window.Width;
             Properties.Settings.Default.WindowHeight = window.Height;
             // The state is stored with the bounds so that LoadSettings can reapply a maximized
-            // state after setting the normal size.
-            Properties.Settings.Default.WindowState = window.WindowState;
+            // state after setting the normal size; a minimized window is stored as normal.
+            Properties.Settings.Default.WindowState = window.WindowState == WindowState.Minimized ? WindowState.Normal : window.WindowState;
 
             Properties.Settings.Default.Save();
         }

@@ -421,7 +421,7 @@ namespace SqlServerStandIn
             return result;
         }
 
-        /// <summary>Six level strings: null for unused levels, types upper-cased, KEY read as CONSTRAINT.</summary>
+        /// <summary>Six level strings: null for unused levels, types upper-cased.</summary>
         private static string[] Address(List<string> args, int first)
         {
             var levels = new string[6];
@@ -432,8 +432,7 @@ namespace SqlServerStandIn
                 {
                     break;
                 }
-                type = type.Trim().ToUpperInvariant();
-                levels[i] = type == "KEY" ? "CONSTRAINT" : type;
+                levels[i] = type.Trim().ToUpperInvariant();
                 string name = first + i + 1 < args.Count ? args[first + i + 1] : null;
                 levels[i + 1] = string.IsNullOrEmpty(name) ? null : name;
             }

@@ -27,7 +27,7 @@ namespace Tordador.Dg.Tests
 
             Assert.Equal(new[] { "dbo", "hr" }, db.Schemas.Select(o => o.Name));
             Assert.Equal(new[] { "Staff" }, db.Roles.Select(o => o.Name));
-            Assert.Equal(new[] { "dbo.Dept", "hr.Employee" }, db.Tables.Cast<TableBase>().Select(t => t.SchemaName + "." + t.Name));
+            Assert.Equal(new[] { "dbo.Dept", "dbo.Odd]Name", "hr.Employee" }, db.Tables.Cast<TableBase>().Select(t => t.SchemaName + "." + t.Name));
             Assert.Equal(new[] { "sysLog" }, db.SystemTables.Select(o => o.Name));
             Assert.Equal(new[] { "vActive" }, db.Views.Select(o => o.Name));
             Assert.Contains("SELECT Id, Note", db.Views[0].Definition);
@@ -130,6 +130,7 @@ namespace Tordador.Dg.Tests
             var sample = DatabaseObjectLoader.GetDataTableSample("dbo", "Dept", "select * from [{0}].[{1}] tablesample (10 rows)");
             Assert.Equal(3, sample.Rows.Count);
             Assert.Equal("Research", sample.Rows[1]["Name"]);
+            Assert.Equal(7, DatabaseObjectLoader.GetDataTableSample("dbo", "Odd]Name", "select top (10)  * from [{0}].[{1}]").Rows[0]["Id"]);
 
             Assert.Equal(4, DatabaseObjectLoader.GetTotalRows("hr", "Employee"));
             Assert.Equal(0, DatabaseObjectLoader.GetTotalRows("hr", "Missing"));

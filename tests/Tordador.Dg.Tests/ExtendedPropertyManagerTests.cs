@@ -36,6 +36,16 @@ namespace Tordador.Dg.Tests
         }
 
         [Fact]
+        public void KeyPropertyIsSavedAndReadAgain()
+        {
+            Key key = LoadKey();
+            key.ExtendedProperties.Single().Value = "One name per department";
+            ExtendedPropertyManager.Save(key);
+
+            Assert.Equal("One name per department", LoadKey().ExtendedProperties.Single(p => p.Name == "Description").Value);
+        }
+
+        [Fact]
         public void ObjectWithoutPropertiesGetsAnEmptyPlaceholderOfItsDefaultName()
         {
             Table employee = Find<Table>(LoadDatabase().Tables, "Employee");
@@ -48,6 +58,15 @@ namespace Tordador.Dg.Tests
             Assert.Null(placeholder.Value);
             Assert.Equal("Id", placeholder.level2_object_name);
             Assert.Null(ExtendedPropertyManager.GetByName("MS_Description", id));
+        }
+
+        private static Key LoadKey()
+        {
+            Table dept = Find<Table>(LoadDatabase().Tables, "Dept");
+            DatabaseObjectLoader.Load(dept);
+            Key key = Find<Key>(dept.Keys, "UQ_Dept_Name");
+            ExtendedPropertyManager.Load(key);
+            return key;
         }
 
         private static Trigger LoadTrigger()

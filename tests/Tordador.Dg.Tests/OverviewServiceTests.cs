@@ -17,6 +17,7 @@ namespace Tordador.Dg.Tests
             string html = employee.OverviewAsHtml;
             Assert.Contains("<h4>Overview for the Table <i>hr.Employee</i></h4>", html);
             Assert.Contains("<tr><td>Owner</td><td>HR team</td></tr>", html);
+            Assert.Contains("<tr><td>Reviewer</td><td></td></tr>", html);
             Assert.Contains("<tr><td>FK</td><td>DeptId</td><td>int, not null</td><td>Department of the employee</td></tr>", html);
             Assert.Contains("<tr><td>IX_Employee_DeptId</td><td>By department</td></tr>", html);
             Assert.Contains("<h5>Keys</h5>", html);

@@ -134,7 +134,7 @@ namespace Tordador.Dg.Ui.LoginDialog
             }
             else
             {
-                return string.Format("Server: {0}; Login: {1}; Password: {2}; Trusted: {3};", this.Servername, this.Username, this.Password, this.WindowsAuthentication);
+                return string.Format("Server: {0}; Login: {1}; Password: ***; Trusted: {2};", this.Servername, this.Username, this.WindowsAuthentication);
             }
         }
         #endregion

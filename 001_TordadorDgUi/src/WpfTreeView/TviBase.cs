@@ -181,6 +181,7 @@ namespace Tordador.Dg.Ui.WpfTreeView
                 stackPanel.Orientation = Orientation.Horizontal;
 
                 PngBitmapDecoder pngDecode = new PngBitmapDecoder(imageStream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                imageStream.Dispose();
 
                 Image img = new Image();
                 img.Height = 16;

@@ -139,8 +139,8 @@ namespace Tordador.Dg.Dal.Dao
             DataTable dtTable = new DataTable();
             // statement is a composite format string where {0} is the schema and {1} the table.
             // For example, select top 10 * from [{0}].[{1}] with dbo and Orders runs select top 10
-            // * from [dbo].[Orders].
-            string strSQL = string.Format(statement, tableSchema, tableName);
+            // * from [dbo].[Orders]. A closing bracket in a name is doubled, as quotename does.
+            string strSQL = string.Format(statement, tableSchema.Replace("]", "]]"), tableName.Replace("]", "]]"));
             var cm = new ConnectionManager();
             using (SqlConnection conn = cm.GetConnection())
             {

@@ -54,16 +54,10 @@ namespace Tordador.Dg.Html.Bo
         }
 
         /// <summary>
-        /// Returns nothing for empty text, whatever Style holds, so such a cell adds no td to its
-        /// row.
+        /// Empty text gives an empty td, so the cells after it keep their columns.
         /// </summary>
         private string GetTag(string tag, string text)
         {
-            if (string.IsNullOrEmpty(text))
-            {
-                return string.Empty;
-            }
-
             if (string.IsNullOrEmpty(this.Style))
             {
                 return string.Format("<{0}>{1}</{0}>", tag, text);

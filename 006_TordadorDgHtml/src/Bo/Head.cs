@@ -1,6 +1,7 @@
 /*
- * Renders the head element from seven optional string parts, each inside its own tag in a fixed
- * order: title, meta, base, link, script, style, object.
+ * Renders the head element from seven optional string parts, each in its own tag in a fixed
+ * order: title, meta, base, link, script, style, object. Meta, base and link hold the attribute
+ * text of their void tags.
  */
 using System;
 
@@ -64,8 +65,8 @@ namespace Tordador.Dg.Html.Bo
                 crlf,
                 GetTag("title", this.Title),
                 GetTagWithoutClose("meta", this.Meta),
-                GetTag("base", this.Base),
-                GetTag("link", this.Link), 
+                GetTagWithoutClose("base", this.Base),
+                GetTagWithoutClose("link", this.Link), 
                 GetTag("script", this.Script),
                 GetTag("style", this.Style),
                 GetTag("object", this.Object));

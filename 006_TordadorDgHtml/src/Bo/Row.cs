@@ -15,8 +15,8 @@ namespace Tordador.Dg.Html.Bo
         }
 
         /// <summary>
-        /// Cells must be set, or the loop throws. If the list is empty or every cell renders empty,
-        /// the row yields an empty string and is left out of its table.
+        /// Cells must be set, or the loop throws. If the list is empty, the row yields an empty
+        /// string and is left out of its table.
         /// </summary>
         public override string ToString()
         {
