@@ -253,7 +253,7 @@ namespace Tordador.Dg.Ui.WpfTreeView
         {
             TviFolder folder = new TviFolder(folderName, dBobject, objects, childrenType, "folder.png");
 
-            folder.OnSelectedEnded = (RoutedEventHandler)Delegate.Combine(folder.OnSelectedEnded, new RoutedEventHandler(this.RaiseSelectedEnded));
+            folder.OnSelectedEnded += new RoutedEventHandler(this.RaiseSelectedEnded);
 
             return folder;
         }
