@@ -41,11 +41,11 @@ namespace Tordador.Dg.Ui
 
       MnuConnectEnable(true);
 
-      //Application geschlossen ohne eine Connection wird versucht die letze Connection zu Ã¶fnnen. Wenn es klappt wird tree geladen sonst bleibt tree leer
+      //Application geschlossen ohne eine Connection wird versucht die letze Connection zu öfnnen. Wenn es klappt wird tree geladen sonst bleibt tree leer
       mnuConnect_Click(this, null);
       mnuViewSysObjects.IsChecked = SettingsManager.LoadViewSysObjects();
 
-      // Eventhandler fÃ¼r Status
+      // Eventhandler für Status
       tableSampleCondition1.OnDataRefresh += new EventHandler(tableSampleCondition1_OnDataRefresh);
     }
 
@@ -61,7 +61,7 @@ namespace Tordador.Dg.Ui
 
     #region Helper
     /// <summary>
-    /// Je Registerkarte Werte fÃ¼llen
+    /// Je Registerkarte Werte füllen
     /// </summary>
     /// <param name="dbObject"></param>
     private void ShowTabs(IDatabaseObject dbObject)
@@ -112,7 +112,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// SB befÃ¼llen
+    /// SB befüllen
     /// </summary>
     /// <param name="item"></param>
     private void ShowInfoField(TviBase item)
@@ -141,7 +141,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// FÃ¼llt dataGrid je nach gewÃ¤hltem Objekt
+    /// Füllt dataGrid je nach gewähltem Objekt
     /// </summary>
     /// <param name="extendedProperties"></param>
     private void ShowExtendedProperties(List<ExtendedProperty> extendedProperties)
@@ -275,7 +275,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// Button Connect, lÃ¤dt tree und aktiviert schalter
+    /// Button Connect, lädt tree und aktiviert schalter
     /// </summary>
     private void mnuConnect_Click(object sender, RoutedEventArgs e)
     {
@@ -297,7 +297,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// Button Disconnect, lÃ¶scht tree und aktiviert schalter
+    /// Button Disconnect, löscht tree und aktiviert schalter
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
@@ -332,7 +332,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// Input Boolean fÃ¼r um Button zu aktivieren oder deaktivieren
+    /// Input Boolean für um Button zu aktivieren oder deaktivieren
     /// </summary>
     /// <param name="isEnabled"></param>
     private void MnuConnectEnable(bool isEnabled)
@@ -726,7 +726,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// Selektierte Extended Property lÃ¶schen
+    /// Selektierte Extended Property löschen
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
@@ -755,7 +755,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// EinfÃ¼gen Zeile im DataGrid, einem neuen Namen zuweisen
+    /// Einfügen Zeile im DataGrid, einem neuen Namen zuweisen
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
@@ -805,7 +805,7 @@ namespace Tordador.Dg.Ui
     }
 
     /// <summary>
-    /// Wenn eine Extended Property eingegeben wird, erhÃ¤lt ein Name ein Index 1,2,3... wenn es eine Neu EP eingegeben wird
+    /// Wenn eine Extended Property eingegeben wird, erhält ein Name ein Index 1,2,3... wenn es eine Neu EP eingegeben wird
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
