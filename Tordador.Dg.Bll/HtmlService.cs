@@ -259,11 +259,8 @@ namespace Tordador.Dg.Bll
                 ExtendedPropertyManager.Load(databaseObject);
 
                 string name = GetName(databaseObject);
-                string extPropetries = string.Empty;
-
                 // Get the description
-
-                extPropetries = ExtendedPropertyManager.GetAllExtendedProperties(databaseObject);
+                string extPropetries = ExtendedPropertyManager.GetAllExtendedProperties(databaseObject);
 
                 // Create the row
                 IRow row = new Row();
@@ -309,9 +306,7 @@ namespace Tordador.Dg.Bll
 
                 string name = GetName(databaseObject);
                 string dataType = GetDataTypeText(databaseObject);
-                string extProperties = string.Empty;
-
-                extProperties = ExtendedPropertyManager.GetAllExtendedProperties(databaseObject);
+                string extProperties = ExtendedPropertyManager.GetAllExtendedProperties(databaseObject);
 
                 // Create the row
                 IRow row = new Row();
@@ -470,9 +465,8 @@ namespace Tordador.Dg.Bll
 
         private static string GetType(IDatabaseObject databaseObject)
         {
-            // The object must derive from DatabaseObjectBase. The result is the short class name
-            // without a namespace, for example "Table".
-            return ((DatabaseObjectBase)databaseObject).GetType().Name;
+            // The result is the short class name without a namespace, for example "Table".
+            return databaseObject.GetType().Name;
         }
 
         private static string GetTwoPartIdentifier(IDatabaseObject databaseObject)

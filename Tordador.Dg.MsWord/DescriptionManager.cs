@@ -118,14 +118,14 @@ namespace Tordador.Dg.MsWord
 
                     if (IsResultSetEnabled)
                     {
-                        wordManager.AddParagraph(string.Format("Result Set"), wordManager.StyleHeading3);
+                        wordManager.AddParagraph("Result Set", wordManager.StyleHeading3);
 
                         wordManager.AddTable(o);
                     }
 					
 					if (IsDefinitionEnabled)
 					{
-						wordManager.AddParagraph(string.Format("Definition"),
+						wordManager.AddParagraph("Definition",
 												 wordManager.StyleHeading3);
 						// Formatting with "{0}" turns a null Definition into an empty string
 						// instead of passing null on.
@@ -151,14 +151,14 @@ namespace Tordador.Dg.MsWord
 
                     if (IsResultSetEnabled)
                     {
-                        wordManager.AddParagraph(string.Format("Result Set"), wordManager.StyleHeading3);
+                        wordManager.AddParagraph("Result Set", wordManager.StyleHeading3);
 
                         wordManager.AddTable(o);
                     }
 					
 					if (IsDefinitionEnabled)
 					{
-						wordManager.AddParagraph(string.Format("Definition"),
+						wordManager.AddParagraph("Definition",
 												 wordManager.StyleHeading3);
 						wordManager.AddDefinition(string.Format("{0}",  o.Definition), wordManager.StyleDefinition);
 					}

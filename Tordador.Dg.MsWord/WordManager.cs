@@ -34,9 +34,8 @@ namespace Tordador.Dg.MsWord
             // The break type is boxed into an object because the interop InsertBreak takes it by
             // reference; it goes in at the last paragraph, which is the current end of the
             // document.
-            WdBreakType oBreak = WdBreakType.wdPageBreak;
-            object _oBreak = oBreak;
-            oDoc.Content.Paragraphs.Last.Range.InsertBreak(ref _oBreak);
+            object oBreak = WdBreakType.wdPageBreak;
+            oDoc.Content.Paragraphs.Last.Range.InsertBreak(ref oBreak);
         }
 
         public void AddTitle(string databaseName)
@@ -70,7 +69,7 @@ namespace Tordador.Dg.MsWord
             oParagraph.Range.Font.Size = 16;
             oParagraph.Range.Paragraphs.SpaceBefore = 0;
             oParagraph.Range.Paragraphs.SpaceAfter = 60;
-            oParagraph.Range.Text += string.Format("Generated with");
+            oParagraph.Range.Text += "Generated with";
 
             oParagraph.Range.Font.Size = 16;
             oParagraph.Range.Paragraphs.SpaceBefore = 0;
@@ -143,7 +142,7 @@ namespace Tordador.Dg.MsWord
         {
             // The target path is doc.Path combined with doc.FileName; SaveAs gets only this name,
             // so Word chooses the format and other options itself.
-            string path = (Path.Combine(doc.Path, doc.FileName));
+            string path = Path.Combine(doc.Path, doc.FileName);
             FileInfo file = new FileInfo(path);
             object fileName = path;
 

@@ -305,11 +305,11 @@ namespace Tordador.Dg.Ui
     {
       try
       {
-        if ((TviBase)treeView1.SelectedItem != null)
+        if (treeView1.SelectedItem != null)
         {
           RemoveServer((TviBase)treeView1.SelectedItem);
 
-          txtConnected.Text = String.Format("Disconnected");
+          txtConnected.Text = "Disconnected";
           ClearTextBox();
         }
         MnuConnectEnable(!treeView1.HasItems);
@@ -619,7 +619,7 @@ namespace Tordador.Dg.Ui
     {
       try
       {
-        if ((TviBase)treeView1.SelectedItem == null || ((TviBase)treeView1.SelectedItem).SourceObject == null)
+        if (treeView1.SelectedItem == null || ((TviBase)treeView1.SelectedItem).SourceObject == null)
         {
           return;
         }
@@ -653,7 +653,7 @@ namespace Tordador.Dg.Ui
       }
       else
       {
-        if ((TviBase)tviItem.Parent != null)
+        if (tviItem.Parent != null)
         {
           RemoveServer((TviBase)tviItem.Parent);
         }

@@ -14,12 +14,12 @@ namespace Tordador.Dg.Dal.Dao
     {
         public static ObservableCollection<Tordador.Dg.Bo2.IDatabaseObject> GetDatabases()
         {
-            return GetDatabasesBySql(string.Format(@"select database_id, name from sys.databases where database_id > 4 and state = 0 order by name"));
+            return GetDatabasesBySql(@"select database_id, name from sys.databases where database_id > 4 and state = 0 order by name");
         }
 
         public static ObservableCollection<Tordador.Dg.Bo2.IDatabaseObject> GetSystemDatabases()
         {
-            return GetDatabasesBySql(string.Format(@"select database_id, name from sys.databases where database_id < 5 and state = 0 order by name"));
+            return GetDatabasesBySql(@"select database_id, name from sys.databases where database_id < 5 and state = 0 order by name");
         }
 
         public static ObservableCollection<Tordador.Dg.Bo2.IDatabaseObject> GetDatabasesBySql(string strSQL)

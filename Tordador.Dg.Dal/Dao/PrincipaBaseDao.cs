@@ -17,7 +17,7 @@ namespace Tordador.Dg.Dal.Dao
         {
             var principals = new ObservableCollection<IDatabaseObject>();
             string queryString =
-                string.Format(@"select
+                @"select
 	                                            name
                                             from
 	                                            sys.database_principals
@@ -26,7 +26,7 @@ namespace Tordador.Dg.Dal.Dao
 	                                            and is_fixed_role = @isFixedRole
                                                 and name != 'public'
                                             order by name
-                                            ");
+                                            ";
             var connectionManager = new ConnectionManager();
             using (SqlConnection con = connectionManager.GetConnection())
             {
@@ -62,7 +62,7 @@ namespace Tordador.Dg.Dal.Dao
                         {
                             string name = dr["name"].ToString();
                             PrincipalBase item = principalType == PrincipalTypeEnum.R ?
-                                (PrincipalBase) new Role() : new Role();
+                                new Role() : new Role();
                             // con.Database reports the open connection's current database,
                             // normally the InitialCatalog taken from ConnectionData.
                             item.DatabaseName = con.Database;

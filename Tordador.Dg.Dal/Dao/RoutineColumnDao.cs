@@ -82,7 +82,7 @@ namespace Tordador.Dg.Dal.Dao
                         {
                             Name = reader["COLUMN_NAME"].ToString(),
                             OrdinalPosition = reader["ORDINAL_POSITION"].ToString(),
-                            IsNullable = reader["IS_NULLABLE"].ToString() == "YES" ? true : false,
+                            IsNullable = reader["IS_NULLABLE"].ToString() == "YES",
                             DataType = reader["DATA_TYPE"].ToString(),
                             CharacterMaximunLength = int.Parse((reader["CHARACTER_MAXIMUM_LENGTH"] != DBNull.Value ? reader["CHARACTER_MAXIMUM_LENGTH"] : 0).ToString()),
                             NumericPrecision = int.Parse((reader["NUMERIC_PRECISION"] != DBNull.Value ? reader["NUMERIC_PRECISION"] : 0).ToString()),

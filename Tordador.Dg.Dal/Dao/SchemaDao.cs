@@ -15,7 +15,7 @@ namespace Tordador.Dg.Dal.Dao
         {
             ObservableCollection<Tordador.Dg.Bo2.IDatabaseObject> result = new ObservableCollection<Bo2.IDatabaseObject>();
 
-            string strSql = string.Format("select schema_id, name from sys.schemas where schema_id = 1 or schema_id between 5 and 16000 order by name");
+            string strSql = "select schema_id, name from sys.schemas where schema_id = 1 or schema_id between 5 and 16000 order by name";
 
             var cm = new ConnectionManager();
             using (SqlConnection conn = cm.GetConnection())

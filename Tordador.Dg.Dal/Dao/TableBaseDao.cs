@@ -24,7 +24,7 @@ namespace Tordador.Dg.Dal.Dao
             // objects are both returned; the two SQL texts differ only in that condition.
             if (isMsShipped.HasValue)
             {
-                strSql = string.Format(
+                strSql =
                 "select " +
                     "SCHEMA_NAME(schema_id) TABLE_SCHEMA, " +
                     "name TABLE_NAME, " +
@@ -35,11 +35,11 @@ namespace Tordador.Dg.Dal.Dao
                 "where " +
                     "type = @TABLE_TYPE and is_ms_shipped = @IS_MS_SHIPPED " +
                 "order by " +
-                    "schema_id, name");
+                    "schema_id, name";
             }
             else
             {
-                strSql = string.Format(
+                strSql =
                 "select " +
                     "SCHEMA_NAME(schema_id) TABLE_SCHEMA, " +
                     "name TABLE_NAME, " +
@@ -50,7 +50,7 @@ namespace Tordador.Dg.Dal.Dao
                 "where " +
                     "type = @TABLE_TYPE " +
                 "order by " +
-                    "schema_id, name");
+                    "schema_id, name";
             }
             
             var cm = new ConnectionManager();

@@ -134,7 +134,6 @@ namespace Tordador.Dg.Ui.LoginDialog
         private void SetControlFromDataStruct(IConnDataStruct connData)
         {
             connData = SettingsManager.LoadLastLogin(ref connData);
-            connData.Login = connData.Login;
             txtServername.Text = connData.Server;
             SetCbxAuthentication(connData.TrustedConnection);
             txtUsername.Text = connData.Login;

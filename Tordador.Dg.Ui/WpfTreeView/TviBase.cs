@@ -274,8 +274,6 @@ namespace Tordador.Dg.Ui.WpfTreeView
         /// </summary>
         public void DeleteDummyItem()
         {
-            TviFolder dummyTvi = new TviFolder(this.DUMMY, null, null, DatabaseObjectDescTypeEnum.Dummy, "folder.png");
-
             if (this.HasItems)
             {
                 this.Items.Remove(this.Items[0]);
