@@ -400,7 +400,6 @@ namespace Tordador.Dg.Ui
         return;
       }
 
-      DescriptionManager descManager = new DescriptionManager();
       Cursor old = Mouse.OverrideCursor;
       Mouse.OverrideCursor = Cursors.Wait;
 
