@@ -100,11 +100,11 @@ namespace Tordador.Dg.Bll
                     break;
                 // System tables load exactly the same four collections as user tables.
                 case DatabaseObjectDescTypeEnum.SystemTable:
-                    Table table1 = (Table)dbObject;
-                    table1.Columns = ColumnDao.GetColumns(table1.SchemaName, table1.Name);
-                    table1.Indexes = IndexDao.GetIndexes(table1.SchemaName, table1.Name, dbObject.Type);
-                    table1.Triggers = TriggerDao.GetTriggers(table1.SchemaName, table1.Name);
-                    table1.Keys = KeyDao.GetKeys(table1.SchemaName, table1.Name);
+                    Table systemTable = (Table)dbObject;
+                    systemTable.Columns = ColumnDao.GetColumns(systemTable.SchemaName, systemTable.Name);
+                    systemTable.Indexes = IndexDao.GetIndexes(systemTable.SchemaName, systemTable.Name, dbObject.Type);
+                    systemTable.Triggers = TriggerDao.GetTriggers(systemTable.SchemaName, systemTable.Name);
+                    systemTable.Keys = KeyDao.GetKeys(systemTable.SchemaName, systemTable.Name);
                     break;
                 case DatabaseObjectDescTypeEnum.Index:
                 case DatabaseObjectDescTypeEnum.SpatialIndex:
@@ -120,14 +120,14 @@ namespace Tordador.Dg.Bll
                 // parameters.
                 case DatabaseObjectDescTypeEnum.StoredProcedure:
                 case DatabaseObjectDescTypeEnum.TableValuedFunction:
-                    RoutineBase rotine = (RoutineBase)dbObject;
-                    rotine.Columns = RoutineColumnDao.GetRoutineColumns(rotine.SchemaName, rotine.Name);
-                    rotine.Parameters = RoutineParameterDao.GetRoutineParameters(rotine.SchemaName, rotine.Name);
+                    RoutineBase routine = (RoutineBase)dbObject;
+                    routine.Columns = RoutineColumnDao.GetRoutineColumns(routine.SchemaName, routine.Name);
+                    routine.Parameters = RoutineParameterDao.GetRoutineParameters(routine.SchemaName, routine.Name);
                     break;
                 case DatabaseObjectDescTypeEnum.SystemStoredProcedure:
-                    RoutineBase rotine1 = (RoutineBase)dbObject;
-                    rotine1.Columns = RoutineColumnDao.GetRoutineColumns(rotine1.SchemaName, rotine1.Name);
-                    rotine1.Parameters = RoutineParameterDao.GetRoutineParameters(rotine1.SchemaName, rotine1.Name);
+                    RoutineBase systemProcedure = (RoutineBase)dbObject;
+                    systemProcedure.Columns = RoutineColumnDao.GetRoutineColumns(systemProcedure.SchemaName, systemProcedure.Name);
+                    systemProcedure.Parameters = RoutineParameterDao.GetRoutineParameters(systemProcedure.SchemaName, systemProcedure.Name);
                     break;
                 case DatabaseObjectDescTypeEnum.Alias:
                     break;
@@ -145,8 +145,8 @@ namespace Tordador.Dg.Bll
                 case DatabaseObjectDescTypeEnum.SystemScalarFunction:
                     // System table-valued functions and scalar functions load only their
                     // parameters, not result columns.
-                    RoutineBase rotine2 = (RoutineBase)dbObject;
-                    rotine2.Parameters = RoutineParameterDao.GetRoutineParameters(rotine2.SchemaName, rotine2.Name);
+                    RoutineBase function = (RoutineBase)dbObject;
+                    function.Parameters = RoutineParameterDao.GetRoutineParameters(function.SchemaName, function.Name);
                     break;
                 default:
                     break;

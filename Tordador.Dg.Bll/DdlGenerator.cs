@@ -98,27 +98,27 @@ namespace Tordador.Dg.Bll
             // Otherwise a new file is created.
             FileMode mode = File.Exists(fileName) ? FileMode.Truncate : FileMode.Create;
 
-            FileStream fileStreamHeader = File.Open(fileName, mode, FileAccess.Write);
+            FileStream fileStream = File.Open(fileName, mode, FileAccess.Write);
 
             // After writing, the memory stream's position sits at its end. Rewinding it lets
             // ReadToEnd see all the text.
             stream.Seek(0, SeekOrigin.Begin);
 
-            using (StreamWriter writer1 = new StreamWriter(fileStreamHeader, Encoding.Unicode))
+            using (StreamWriter fileWriter = new StreamWriter(fileStream, Encoding.Unicode))
             {
                 // The reader detects the Unicode byte order mark written by the first writer, and
                 // the text is written to the file as Unicode again.
                 using (StreamReader reader = new StreamReader(stream))
                 {
-                    writer1.Write(reader.ReadToEnd());
+                    fileWriter.Write(reader.ReadToEnd());
                     reader.Close();
                 }
 
-                writer1.Flush();
-                writer1.Close();
+                fileWriter.Flush();
+                fileWriter.Close();
             }
 
-            fileStreamHeader.Close();
+            fileStream.Close();
         }
 
         private static bool GenerateForThisSchema(IList<string> schemasForGenerate, string schemaName)

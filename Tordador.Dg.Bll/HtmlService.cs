@@ -260,13 +260,13 @@ namespace Tordador.Dg.Bll
 
                 string name = GetName(databaseObject);
                 // Get the description
-                string extPropetries = ExtendedPropertyManager.GetAllExtendedProperties(databaseObject);
+                string extProperties = ExtendedPropertyManager.GetAllExtendedProperties(databaseObject);
 
                 // Create the row
                 IRow row = new Row();
                 row.Cells = new List<ICell>();
                 row.Cells.Add(new Cell(name));
-                row.Cells.Add(new Cell(extPropetries));
+                row.Cells.Add(new Cell(extProperties));
 
                 table.Rows.Add(row);
             }
@@ -378,10 +378,10 @@ namespace Tordador.Dg.Bll
             headerRow.Cells.Add(new Cell("Value", "width=\"75%\""));
             table.Header = headerRow;
 
-            foreach (ExtendedProperty databaseObject in extendedProperties)
+            foreach (ExtendedProperty extendedProperty in extendedProperties)
             {
-                string name = databaseObject.Name;
-                string value = databaseObject.Value;
+                string name = extendedProperty.Name;
+                string value = extendedProperty.Value;
 
                 // Create the row
                 IRow row = new Row();

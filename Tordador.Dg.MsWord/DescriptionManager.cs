@@ -51,18 +51,18 @@ namespace Tordador.Dg.MsWord
 
             if (doc.GenerateSchema)
             {
-                foreach (IDatabaseObject i in db.Schemas)
+                foreach (IDatabaseObject schema in db.Schemas)
                 {
-                    // The schema is cast to read its name for the filter; the check comes before
-                    // Load, so excluded objects are never loaded.
-                    if (!GenerateForThisSchema(doc.FilterSchemas, ((Schema) i).Name))
+                    // A schema is filtered by its own name; the check comes before Load, so
+                    // excluded objects are never loaded.
+                    if (!GenerateForThisSchema(doc.FilterSchemas, schema.Name))
                         continue;
 
-                    DatabaseObjectLoader.Load(i);
+                    DatabaseObjectLoader.Load(schema);
 
-                    wordManager.AddParagraph(string.Format("Schema: [{0}]", i.Name), wordManager.StyleHeading2);
+                    wordManager.AddParagraph(string.Format("Schema: [{0}]", schema.Name), wordManager.StyleHeading2);
 
-                    AddExtendedProperties(i, wordManager);
+                    AddExtendedProperties(schema, wordManager);
                 }
             }
 
